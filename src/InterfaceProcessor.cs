@@ -37,8 +37,7 @@ namespace BRARETIA.Dorveren
                 while (!Fias.ConnectionAlive)
                 {
                     // The retry interval is in seconds, so a value of 5 sleeps 5000 ms between
-                    // attempts. Cancellation is checked before the sleep, so a stop request never
-                    // waits out the interval.
+                    // attempts. Cancellation is checked before the sleep.
                     Fias.ConnectionAlive = base.CreateConnection();
                     if (base.IsCancellationRequested)
                     {
@@ -64,7 +63,7 @@ namespace BRARETIA.Dorveren
         /// </summary>
         private IEnumerable<Prompt> TerminateLink()
         {
-            // If ConnectionAlive is true, send LX message now, before setting ConnectionAlive=false.
+            // If ConnectionAlive is true, send LE message now, before setting ConnectionAlive=false.
             if (Fias.ConnectionAlive)
             {
                 base.SendRequestedData(Fias.LeString(DateTime.Now));
